@@ -95,6 +95,7 @@ namespace EngineLib
         vdsEmpty = 0,
         vdsMediaPresent = 1,
         vdsEjected = 2,
+        vdsNone = 3,
     }
 
     [TypeIdentifier("36eddff6-ebfb-41cc-bd63-b84833aa20a1", "EngineLib.MountResult")]

@@ -196,7 +196,7 @@ namespace MideRa
             // before this line or the pointer is taken from null.
             IntPtr deviceChangedCallback = new IntPtr(Marshal.GetFunctionPointerForDelegate(cd).ToInt64());
 
-            IPhysicalDevices devices = DeviceManager.GetPhysicalDevices();
+            IPhysicalDeviceCollection devices = DeviceManager.GetPhysicalDevices();
             int deviceCount = devices.GetCount();
             // Registration comes after the callback exists so no device change arrives with no
             // handler set.

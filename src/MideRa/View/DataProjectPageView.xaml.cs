@@ -18,7 +18,6 @@ using System.Linq;
 using System.Threading;
 using System.Collections.Specialized;
 using System.Collections.Generic;
-using MideRa.Source.Burn;
 
 namespace MideRa.View
 {

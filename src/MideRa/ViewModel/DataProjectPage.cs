@@ -995,7 +995,7 @@ namespace MideRa.ViewModel
                         {
                             // A folder with a clashing name gets a unique name instead of a
                             // prompt.
-                            source.FileName = MideRa.Utils.EngineHelper.GetUniqueFolderName(rootNodeList, source.FileName);
+                            source.FileName = EngineHelper.GetUniqueFolderName(rootNodeList, source.FileName);
                         }
                         else
                         {
