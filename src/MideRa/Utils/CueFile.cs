@@ -96,7 +96,7 @@ namespace MideRa.Utils
 			if (strKeyWord == "FILE")
 			{
 				m_sFileName = GetNextParam(ref line);
-				NormalizeFileName(m_sFilePath, m_sFileName);
+				NormalizeFileName(m_sFilePath, ref m_sFileName);
 			}
 			if (strKeyWord == "PERFORMER")
 			{
@@ -154,10 +154,10 @@ namespace MideRa.Utils
 			return l;
 		}
 
-		private void NormalizeFileName(string sCueFilePath, string sWaveFileName)
+		private void NormalizeFileName(string sCueFilePath, ref string sWaveFileName)
 		{
 			string sFilePath = Path.GetDirectoryName(sCueFilePath);
-			string sFileTitle = Path.GetFileName(sWaveFileName);
+			string sFileTitle = Path.GetFileNameWithoutExtension(sWaveFileName);
 			string sFileExt = Path.GetExtension(sWaveFileName);
 			string sFileNameWOExt = sFilePath + "\\";
 			sFileNameWOExt = sFileNameWOExt + sFileTitle;
