@@ -663,6 +663,36 @@ namespace MideRa.View
             }
         }
 
+        /// <summary>
+        /// Play starts the selected track, or the first when none is selected; the paused track
+        /// resumes.
+        /// </summary>
+        private void Play_Click(object sender, RoutedEventArgs e)
+        {
+            int index = AudioListView.SelectedIndex >= 0 ? AudioListView.SelectedIndex : 0;
+            ((AudioProjectPage)AudioListView.DataContext).PlayItem(index);
+        }
+
+        private void Pause_Click(object sender, RoutedEventArgs e)
+        {
+            ((AudioProjectPage)AudioListView.DataContext).PausePlay();
+        }
+
+        private void Stop_Click(object sender, RoutedEventArgs e)
+        {
+            ((AudioProjectPage)AudioListView.DataContext).StopPlay();
+        }
+
+        private void Prev_Click(object sender, RoutedEventArgs e)
+        {
+            ((AudioProjectPage)AudioListView.DataContext).PlayPrevious();
+        }
+
+        private void Next_Click(object sender, RoutedEventArgs e)
+        {
+            ((AudioProjectPage)AudioListView.DataContext).PlayNext();
+        }
+
         private void AudioListView_LayoutUpdated(object sender, EventArgs e)
         {
             // Columns cannot be resized while the track list is empty.

@@ -14,6 +14,7 @@ using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using DragDropEffects = System.Windows.DragDropEffects;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using ScrollBar = System.Windows.Controls.Primitives.ScrollBar;
+using TextBox = System.Windows.Controls.TextBox;
 using System.Linq;
 using System.Threading;
 using System.Collections.Specialized;
@@ -60,6 +61,12 @@ namespace MideRa.View
                 if (DataContext is DataProjectPage)
                 {
                     (DataContext as DataProjectPage).TreeViewFocus = () => treeView.Focus();
+
+                    // The boot image is chosen only in the bootable wizard.
+                    Visibility bootVisibility = (DataContext as DataProjectPage).bIsBootable ? Visibility.Visible : Visibility.Collapsed;
+                    ContextMenu commandsPopup = this.Resources["commandsPopup"] as ContextMenu;
+                    ((System.Windows.Controls.MenuItem)LogicalTreeHelper.FindLogicalNode(commandsPopup, "BootImageItem")).Visibility = bootVisibility;
+                    BootImagePanel.Visibility = bootVisibility;
                 }
     
             };
@@ -134,6 +141,41 @@ namespace MideRa.View
         {
             fsItem.IsEditing = true;
             IsTreeInEditMode = EditMode;
+        }
+
+        /// <summary>
+        /// The edit box takes the keyboard when it is shown. When it is hidden again, its text
+        /// becomes the item's name, unless the edit was left with Escape.
+        /// </summary>
+        private void NameEditBox_IsVisibleChanged( object sender, DependencyPropertyChangedEventArgs e )
+        {
+            TextBox editBox = (TextBox)sender;
+
+            if (editBox.IsVisible)
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    editBox.Focus();
+                    editBox.SelectAll();
+                }), System.Windows.Threading.DispatcherPriority.Input);
+            }
+            else if (Keyboard.IsKeyDown(Key.Escape))
+            {
+                editBox.GetBindingExpression(TextBox.TextProperty).UpdateTarget();
+            }
+            else
+            {
+                editBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
+        }
+
+        /// <summary>
+        /// Focus in the edit box would select its TreeViewItem, and TreeViewItem_Selected ends the
+        /// edit on a new selection; so the focus stops here.
+        /// </summary>
+        private void NameEditBox_GotFocus( object sender, RoutedEventArgs e )
+        {
+            e.Handled = true;
         }
 
         #endregion
@@ -298,10 +340,11 @@ namespace MideRa.View
             DependencyObject dependencyObject = visualHit;
             while (dependencyObject != null)
             {
-                // Presses on an expander, a scrollbar or the column header row are left to those
-                // controls and never change the selection.
+                // Presses on an expander, a scrollbar, the column header row or the rename box are
+                // left to those controls and never change the selection.
                 if ((dependencyObject is TreeListViewExpander) ||
-                    (dependencyObject is ScrollBar) || (dependencyObject is GridViewHeaderRowPresenter))
+                    (dependencyObject is ScrollBar) || (dependencyObject is GridViewHeaderRowPresenter) ||
+                    (dependencyObject is TextBox))
                     return;
                 dependencyObject = VisualTreeHelper.GetParent(dependencyObject);
             }
@@ -1157,12 +1200,9 @@ namespace MideRa.View
         #region Button & Menu item clicks
         private void BootImageItem_Click( object sender, RoutedEventArgs e )
         {
-            // With no FSItem selected, null is passed to MarkItemAsBoot.
-            FSItem curItem = null;
-            if (treeView.SelectedItem is FSItem)
-            {
-                curItem = treeView.SelectedItem as FSItem;
-            }
+            // With no FSItem selected, null is passed to MarkItemAsBoot. The current node is the
+            // item clicked last, also by the right button that opened this menu.
+            FSItem curItem = CurrentSelectedItem;
             ((DataProjectPage)DataContext).MarkItemAsBoot(curItem);
         }
 

@@ -17,6 +17,14 @@ namespace MideRa.ViewModel
             wizardType = ProjectType.BurnBootable;
         }
 
+        public override void ClearProject()
+        {
+            if (dataProjectPage != null)
+            {
+                dataProjectPage.Clear();
+            }
+        }
+
         public override void CreatePages()
         {
             _pages = new List<MideRaPage>();
@@ -59,6 +67,12 @@ namespace MideRa.ViewModel
 
                 burnParameters.SetDevice(dataDevicePage.CurrentPhysicalDevice.Value);
                 burnParameters.SetWriteSpeed(dataDevicePage.CurrentSpeed.Value);
+                // The device page asks for erasing a non-empty rewritable disc, and the advanced
+                // panel offers these options, so they are passed on as the data wizard does.
+                burnParameters.SetEraseBeforeBurning(dataDevicePage.NeedErase);
+                burnParameters.SetDeleteSource(dataDevicePage.DeleteFiles);
+                burnParameters.SetFinalize(dataDevicePage.Finalize);
+                burnParameters.SetVerify(dataDevicePage.Verify);
                 // The burn runs asynchronously and progress arrives through the progress page
                 // acting as log handler, so this method returns at once.
                 burnParameters.SetAsynchronous(1);

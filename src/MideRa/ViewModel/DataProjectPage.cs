@@ -1349,11 +1349,11 @@ namespace MideRa.ViewModel
         /// </summary>
         public void MarkItemAsBoot(FSItem item)
         {
-            if (item.Children.Count != 0)
+            if (item == null || item.IsRoot || item.Children.Count != 0)
                 return;
 
             this.fsTree.MarkItemAsBoot(item);
-            OnPropertyChanged("BootImageCheck");
+            BootImageCheck = item.FileName;
         }
 
         #endregion

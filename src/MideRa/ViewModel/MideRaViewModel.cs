@@ -98,6 +98,8 @@ namespace MideRa.ViewModel
 			OnPropertyChanged("EraseDescrButtonName");
 			OnPropertyChanged("LinkButtonName");
 			CreateWizards();
+			// CreateWizards replaces the list without the setter, so the view is told here.
+			OnPropertyChanged("Wizards");
 		}
 
 		#region PUBLIC PROPERTIES

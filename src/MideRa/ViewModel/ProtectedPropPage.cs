@@ -50,6 +50,10 @@ namespace MideRa.ViewModel
 
         public override void OnShowPage()
         {
+            // Each showing gets a new view with empty password boxes, so the values typed last
+            // time are dropped to match them.
+            Password = "";
+            PasswordConfirm = "";
             base.OnShowPage();
             this.PageName = Localization.GetString((int)EngineLib.ErrorLocalization.txts.WIZARD_DEVICES_PROP_PAGE_HEAD);
         }
