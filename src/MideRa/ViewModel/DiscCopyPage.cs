@@ -207,8 +207,10 @@ namespace MideRa.ViewModel
                 return false;
             }
 
-            // The target disc must take the copy.
-            if (!selectedDeviceIsWritable || CurrentSpeed == null)
+            // The target disc must take the copy; with one drive for both, the engine asks for
+            // the blank disc once the source is read into the image.
+            bool sameDrive = CurrentSourcePhysicalDevice.Value.GetId() == CurrentPhysicalDevice.Value.GetId();
+            if ((!selectedDeviceIsWritable && !sameDrive) || CurrentSpeed == null)
             {
                 ErrorText = Localization.GetString(4369);
                 return false;
