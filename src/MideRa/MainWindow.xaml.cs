@@ -50,6 +50,10 @@ namespace MideRa
                     return;
                 if (!currentWizard.CurrentPage.CanClose(0))
                     return;
+
+                // The leaving page is hidden as when its wizard moves on, and is shown anew on
+                // return.
+                currentWizard.CurrentPage = null;
             }
 
             model.CurrentWizard = wizard;

@@ -279,10 +279,11 @@ namespace MideRa.View
                     OnTreeViewSelectionChanged();
                 }
 
+                // The edit box hides first, so the typed name is written before IsEditing checks it.
                 if (PreviousSelectedItem != null)
                 {
-                    PreviousSelectedItem.IsEditing = false;
                     IsTreeInEditMode = false;
+                    PreviousSelectedItem.IsEditing = false;
                 }
 
                 // TreeViewItem.Selected bubbles, so marking it handled stops every ancestor item

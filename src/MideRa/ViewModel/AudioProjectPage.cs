@@ -566,6 +566,13 @@ namespace MideRa.ViewModel
                 return false;
             }
 
+            // Refused as DataProjectPage refuses it: the tracks exceed the disc.
+            if (CurrentExceededSpace != 0)
+            {
+                MessageBox.Show(App.m_MainWnd, Localization.GetString(4438), "Obtanix Pro", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
+
             return true;
         }
 

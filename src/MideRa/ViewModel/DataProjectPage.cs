@@ -273,6 +273,9 @@ namespace MideRa.ViewModel
                 
                 // Remove backward
                 items.ForEach(item => fsTree.Remove(item));
+                // The boot image name goes with its item, or with a folder that held it.
+                if (!fsTree.GetAllItems().Any(item => item.IsMarkedAsBoot))
+                    BootImageCheck = "";
 
                 fsTree.GetAllItems().ToList().ElementAt(0).bSelected = false;
 
@@ -372,6 +375,7 @@ namespace MideRa.ViewModel
                     fsTree.RemoveAll();
                     fsTree.ClearTree();
                 }
+                BootImageCheck = "";
 
                 // For an append (data record) project that is not protected, the disc contents are
                 // imported again after clearing, so the existing files stay visible and count
@@ -821,6 +825,7 @@ namespace MideRa.ViewModel
                 fsTree.RemoveAll();
                 fsTree.ClearTree();
             }
+            BootImageCheck = "";
 
             _currentExceededSpace = 0;
             _currentMaxDiscSpace = 0;
@@ -1071,8 +1076,9 @@ namespace MideRa.ViewModel
             _selectedItems = fsTree.GetAllItems().ToList();
             _selectedItems.ForEach(item => item.IsMarked = false);
             _selectedItems.ForEach(item => item.bSelected = false);
-            _selectedItems.ForEach(item => item.IsEditing = false);
+            // The edit box hides first, so the typed name is written before IsEditing checks it.
             IsTreeInEditMode = false;
+            _selectedItems.ForEach(item => item.IsEditing = false);
             _selectedItems.Clear();
 
             if (resetCurrentNode)

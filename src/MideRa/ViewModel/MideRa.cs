@@ -55,10 +55,12 @@ namespace MideRa.ViewModel
 
 				_currentPage = value;
 
+				// Null only hides the old page, when its wizard is left.
 				if (_currentPage != null)
+				{
 					_currentPage.IsCurrentPage = true;
-
-				OnShowPage(_currentPage);
+					OnShowPage(_currentPage);
+				}
 
 				// Back and Next enabled state depends on the current page, so the commands must be
 				// told to re-query.

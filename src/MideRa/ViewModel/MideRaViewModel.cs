@@ -97,6 +97,9 @@ namespace MideRa.ViewModel
 			OnPropertyChanged("EraseButtonName");
 			OnPropertyChanged("EraseDescrButtonName");
 			OnPropertyChanged("LinkButtonName");
+			// The dropped wizard's page is hidden first, so it leaves the device events.
+			if (_currentWizard != null)
+				_currentWizard.CurrentPage = null;
 			CreateWizards();
 			// CreateWizards replaces the list without the setter, so the view is told here.
 			OnPropertyChanged("Wizards");
