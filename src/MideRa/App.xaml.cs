@@ -227,11 +227,13 @@ namespace MideRa
         /// </summary>
         private void OnDeviceChanged(string deviceId, bool IsVirtual)
         {
-            if (cc != null)
+            // Read once, so a handler removed on another thread leaves no null to call.
+            DeviceChangedDelegate handler = cc;
+            if (handler != null)
             {
                 // Runs on whatever thread the engine calls back on, so subscribers touching the UI
                 // must marshal to the dispatcher.
-                cc(deviceId, IsVirtual);
+                handler(deviceId, IsVirtual);
             }
         }
     }

@@ -94,9 +94,11 @@ namespace MideRa.ViewModel
                 finishPage.SetResult(progressPage.Result);
                 if (progressPage.Result == DTERR_ENUM.DTERR_SUCCEEDED)
                 {
-                    // Totals are shown only on success; on failure only the result code is set.
+                    // Totals are shown only on success; on failure only the time.
                     finishPage.SetText(progressPage.TimeElapsed, dataProjectPage.TotalBurned.FilesCount, dataProjectPage.TotalBurned.FoldersCount, dataProjectPage.TotalBurned.Size);
                 }
+                else
+                    finishPage.SetText(progressPage.TimeElapsed, 0, 0, 0);
             }
 
             // Wizard-specific work runs before the page's own OnShowPage.

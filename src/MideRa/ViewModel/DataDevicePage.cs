@@ -417,9 +417,9 @@ namespace MideRa.ViewModel
             {
                 filesystemsCollection.Clear();
             }
-            // Offers UDF unless the disc already has Joliet, and ISO9660 + Joliet unless it
+            // Offers UDF unless the disc has Joliet without UDF, and ISO9660 + Joliet unless it
             // already has UDF. Choosing CheckAdd offers both.
-            if (CurrentDiscFS.bJolietPresent == 0 || CurrentProjectType == (int)EditProjectTypeOption.CheckAdd)
+            if (CurrentDiscFS.bJolietPresent == 0 || CurrentDiscFS.bUDFPresent != 0 || CurrentProjectType == (int)EditProjectTypeOption.CheckAdd)
             {
                 filesystemsCollection.Add(new ViewModelItem<DiskFileSystemType>("UDF", DiskFileSystemType.fsUDF));
             }
@@ -427,8 +427,8 @@ namespace MideRa.ViewModel
             {
                 filesystemsCollection.Add(new ViewModelItem<DiskFileSystemType>("ISO9660 + Joliet", DiskFileSystemType.fsISO9660Joliet));
             }
-            // Throws if both checks fail and the list is empty. The first entry is always
-            // preselected, so every read of FileSystemsCollection resets the user's choice.
+            // The first entry is always preselected, so every read of FileSystemsCollection
+            // resets the user's choice.
             CurrentFileSystem = filesystemsCollection[0];
         }
   

@@ -699,9 +699,8 @@ namespace MideRa.ViewModel
             prevProjectType = AdvancedPage.CurrentProjectType;
             prevDeviceID = currentDeviceID;
 
-            // Throws if CurrentPhysicalDevice is null, although the device ID lookup above checks
-            // for it.
-            currentPhysDevice = AdvancedPage.CurrentPhysicalDevice.Value;
+            // No device selected leaves no device, as in the device ID lookup above.
+            currentPhysDevice = AdvancedPage.CurrentPhysicalDevice != null ? AdvancedPage.CurrentPhysicalDevice.Value : null;
         }
 
         public bool ProjectIsChanged()
@@ -735,9 +734,8 @@ namespace MideRa.ViewModel
 
         /// <summary>
         /// Walks the node tree looking for planned nodes, meaning nodes not burnt, imported or
-        /// picked up. A planned node with zero provided size ends the search with false. The
-        /// recursion returns the result of the first child list found, so later siblings are not
-        /// visited after it.
+        /// picked up. A planned node with zero provided size, such as a new empty folder, ends the
+        /// search with true. A child list without one lets the search go on to later siblings.
         /// </summary>
         private bool HasPlannedItems(INodeList rootNodeList)
         {
@@ -758,14 +756,14 @@ namespace MideRa.ViewModel
                     node.GetSize(out providedSize, out nodeSize);
 
                     if (providedSize == 0)
-                        return false;
+                        return true;
                 }
 
                 INodeList nodeList;
                 node.GetNodeList(out nodeList);
 
-                if (nodeList != null)
-                    return HasPlannedItems(nodeList);
+                if (nodeList != null && HasPlannedItems(nodeList))
+                    return true;
             }
 
             return false;
@@ -1218,9 +1216,9 @@ namespace MideRa.ViewModel
 
         public bool CheckAvailableDiscSpace()
         {
-            // Strictly less than: a project exactly equal to the maximum is refused here, while
-            // GetCurrentExceededSpace reports zero excess for the same value.
-            return _currentProjectSpace < _currentMaxDiscSpace;
+            // A project exactly equal to the maximum fits, as GetCurrentExceededSpace reports
+            // zero excess for the same value.
+            return _currentProjectSpace <= _currentMaxDiscSpace;
         }
         protected override Visibility GetVisibilityDiscState()
         {
@@ -1264,7 +1262,7 @@ namespace MideRa.ViewModel
                 // The maximum counts both the free space and the media size reported for the
                 // top-level disc, so an unfinalized disc with existing sessions contributes its
                 // space as well. With no device or no disc info the maximum is zero, and then
-                // CheckAvailableDiscSpace is false for any project.
+                // CheckAvailableDiscSpace is false for any project that takes space.
                 _currentMaxDiscSpace = FreeSpace + MediaSize;
             }
             else

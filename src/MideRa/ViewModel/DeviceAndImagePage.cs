@@ -150,12 +150,13 @@ namespace MideRa.ViewModel
             bool bOk = false;
             var mountResult = MountResult.mrFailed;
             // mrInvalidPassword counts as success here; the password is asked for in
-            // MoveNextPageCommandExecute. Any other result except mrFailed repeats the check.
+            // MoveNextPageCommandExecute. mrFailed and mrAccessDenied refuse the image, as the
+            // same check would only give them again.
             while (!bOk)
             {
                 IMediaManager mediaMngr = App.daemonEngine.GetMediaManager();
                 mediaMngr.CheckImageFile(ImagePath, Password, currSize, out mountResult);
-                if (mountResult == MountResult.mrFailed)
+                if (mountResult == MountResult.mrFailed || mountResult == MountResult.mrAccessDenied)
                 {
                     ErrorText = Localization.GetString(8147);
                     return false;
@@ -193,12 +194,12 @@ namespace MideRa.ViewModel
             Password = ""; 
             
             // Repeats until the check returns 0, prompting for the password each time it is
-            // rejected; a non-zero dialog result cancels.
+            // rejected; a non-zero dialog result cancels, and a failed or denied image stops.
             while (mountResult != 0)
             {
                 IMediaManager mediaMngr = App.daemonEngine.GetMediaManager();
                 mediaMngr.CheckImageFile(ImagePath, Password, currSize, out mountResult);
-                if(mountResult == MountResult.mrFailed)
+                if(mountResult == MountResult.mrFailed || mountResult == MountResult.mrAccessDenied)
                 {
                     MessageBox.Show(Localization.GetString(8147), "Obtanix Pro", MessageBoxButton.OK, MessageBoxImage.Error);
                     return false;

@@ -222,8 +222,9 @@ namespace MideRa.ViewModel
 
         public override void OnHidePage()
         {
-            // Unsubscribed here and subscribed again on every timer scan, so the handler stays
-            // attached only while the page is shown.
+            // Unsubscribed here and subscribed again on the timer scan that OnShowPage starts, so
+            // the handler stays attached only while the page is shown.
+            timer.Stop();
             App.deviceChangedEvent -= OnDeviceChanged;
         }
 
@@ -325,11 +326,14 @@ namespace MideRa.ViewModel
             if (currentPhysicalDevice == null || currentPhysicalDevice.Value == null)
             {
                 var noDisc = Localization.GetString(8324);
-                // With no real device selected, a "no disc" placeholder is added and the first
-                // entry reselected; that setter returns early when the item is unchanged.
-                physicalDevicesCollection.Add(new ViewModelItem<IPhysicalDevice>(noDisc, null));
+                // With no real device selected, a "no disc" placeholder is added when the list has
+                // no real drive, and the first entry reselected; that setter returns early when the
+                // item is unchanged, and reads the disc of a real drive.
+                if (physicalDevicesCollection.All(device => device.Value == null))
+                    physicalDevicesCollection.Add(new ViewModelItem<IPhysicalDevice>(noDisc, null));
                 CurrentPhysicalDevice = physicalDevicesCollection.ElementAt(0);
-                CurrentDiscType = noDisc;
+                if (CurrentPhysicalDevice.Value == null)
+                    CurrentDiscType = noDisc;
             }
             else
             {
@@ -470,8 +474,9 @@ namespace MideRa.ViewModel
             physicalDevicesCollection.Clear();
             CreateDeviceCollection();
             OnPropertyChanged("PhysicalDevices");
-            // Subscribes on each tick; OnHidePage removes the handler so it is not left attached
-            // after the page is hidden.
+            // Subscribes once however often it ticks; OnHidePage removes the handler so it is
+            // not left attached after the page is hidden.
+            App.deviceChangedEvent -= OnDeviceChanged;
             App.deviceChangedEvent += OnDeviceChanged;
             GetDeviceInfo();
             timer.Stop();
@@ -663,9 +668,9 @@ namespace MideRa.ViewModel
             if (size != 0)
             {
                 // Share of the disc capacity in degrees; example: 350 MB of a 700 MB disc gives
-                // 180. A size of 0 leaves the angle at 0.
+                // 180. A size of 0 leaves the angle at 0, and no disc fills the circle.
                 a = size * 360.0 / (CurrentDiscFreeSpace + CurrentDiscUsedSpace);
-                if ((int)a >= 360)
+                if (a >= 360)
                     a = 359.999;
             }
             Angle = a;

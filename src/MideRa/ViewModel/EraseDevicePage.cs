@@ -86,6 +86,7 @@ namespace MideRa.ViewModel
                 else
                     _errorText = "";
                 OnPropertyChanged("ErrorText");
+                OnPropertyChanged("SpeedEnabled");
                 return false;
             }
 
@@ -163,7 +164,7 @@ namespace MideRa.ViewModel
                 if (currentEraseType == value)
                     return;
                 currentEraseType = value;
-                OnPropertyChanged("CurrentDiscType");
+                OnPropertyChanged("CurrentEraseType");
             }
         }
     }

@@ -71,10 +71,14 @@ namespace MideRa.ViewModel
 
                     IntPtr hIcon = shinfo.hIcon;  // icon handle
 
-                    using (System.Drawing.Icon myIcon = System.Drawing.Icon.FromHandle(shinfo.hIcon))
+                    // No handle from either lookup leaves icon null for the fallback below.
+                    if (hIcon != IntPtr.Zero)
                     {
-                       icon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(myIcon.Handle, System.Windows.Int32Rect.Empty,
-                                                                                          System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(16, 16));
+                        using (System.Drawing.Icon myIcon = System.Drawing.Icon.FromHandle(shinfo.hIcon))
+                        {
+                           icon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(myIcon.Handle, System.Windows.Int32Rect.Empty,
+                                                                                              System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(16, 16));
+                        }
                     }
 
                     // Icon.FromHandle does not take ownership of the handle, so disposing myIcon

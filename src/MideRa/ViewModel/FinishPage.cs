@@ -73,13 +73,23 @@ namespace MideRa.ViewModel
         {
             this.sTimeElapsed = timeElapsed;
 
-            // On failure the totals are not overwritten, so earlier values stay.
+            // On failure no totals are shown, not even those of an earlier run.
             if (Result == 0)
             {
                 this.DataBurned = dataSize;
                 this.FilesCount = filesCount;
                 this.FoldersCount = foldersCount;
             }
+            else
+            {
+                this.DataBurned = 0;
+                this.FilesCount = 0;
+                this.FoldersCount = 0;
+            }
+            OnPropertyChanged("TotalTimeElapsed");
+            OnPropertyChanged("TotalDataBurned");
+            OnPropertyChanged("TotalFilesCount");
+            OnPropertyChanged("TotalFoldersCount");
         }
 
         #endregion

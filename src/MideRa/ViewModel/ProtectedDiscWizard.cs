@@ -100,11 +100,13 @@ namespace MideRa.ViewModel
             if (finishPage == page)
             {
                 finishPage.SetResult(progressPage.Result);
-                // Totals are shown only on success.
+                // Totals are shown only on success; on failure only the time.
                 if (progressPage.Result == DTERR_ENUM.DTERR_SUCCEEDED)
                 {
                     finishPage.SetText(progressPage.TimeElapsed, dataProjectPage.TotalBurned.FilesCount, dataProjectPage.TotalBurned.FoldersCount, dataProjectPage.TotalBurned.Size);
                 }
+                else
+                    finishPage.SetText(progressPage.TimeElapsed, 0, 0, 0);
 
                 // Drive info is re-read after burning so the media state is current.
                 if (dataDevicePage.CurrentPhysicalDevice != null && dataDevicePage.CurrentPhysicalDevice.Value != null)

@@ -23,9 +23,9 @@ namespace MideRa.ViewModel
 
 		public int NeedReplaceFile(string bsFileName)
 		{
-			// A single earlier Leave also skips the dialog, so every later file is kept without
-			// asking. A single Replace still asks next time.
-			if (action == AddResult.LeaveAll || action == AddResult.Leave)
+			// Only an earlier Leave All or Replace All skips the dialog. A single Leave or
+			// Replace still asks next time.
+			if (action == AddResult.LeaveAll)
 				return 0;
 			if (action == AddResult.ReplaceAll)
 				return 1;
