@@ -34,10 +34,10 @@ namespace MideRa
                 // "0.3".
                 var extraValue = param.Substring(0, param.Length - 1);
                 double valDouble = 0;
-                // Swaps the decimal separator until parsing succeeds under the current culture; a
-                // string with neither '.' nor ',' that still fails to parse never leaves this
-                // loop.
-                while (!double.TryParse(extraValue, out valDouble))
+                // Swaps the decimal separator until it parses with the invariant culture's '.', so
+                // no culture reads the dot as a thousands separator; a string with neither '.' nor
+                // ',' that still fails to parse never leaves this loop.
+                while (!double.TryParse(extraValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out valDouble))
                 {
                     if (extraValue.IndexOf('.') >= 0)
                     {

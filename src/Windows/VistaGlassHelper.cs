@@ -71,6 +71,7 @@ namespace Windows
             // becomes 15.
             float dpiX = graphicsObj.DpiX;
             float dpiY = graphicsObj.DpiY;
+            graphicsObj.Dispose();
 
             // Convert the WPF Size into Virtual size
             return new Margins() { cxLeftWidth = Convert.ToInt32(left * (dpiX / 96)),
@@ -102,6 +103,10 @@ namespace Windows
             bb.hRgnBlur = IntPtr.Zero;
 
             int hr = DwmEnableBlurBehindWindow(mainWindowSrc.Handle, ref bb);
+            // The frame then reaches into the client area by the given margins, scaled to the dpi.
+            Margins margins = GetDpiAdjustedMargins(mainWindowPtr, left, right, top, bottom);
+            if (hr >= 0)
+                hr = DwmExtendFrameIntoClientArea(mainWindowSrc.Handle, ref margins);
             // A failed HRESULT is surfaced as NotSupportedException so the caller can fall back to
             // a non-glass look.
             if (hr < 0)

@@ -33,7 +33,7 @@ namespace MideRa.View
         private Storyboard MenuHide;
         private Storyboard MenuShow;
 
-        private System.Timers.Timer ClickTimer;
+        private DispatcherTimer ClickTimer;
         private int ClickCounter = 0;
         private Point PrevMousePoint;
         private bool bAdvancedShown;
@@ -49,9 +49,13 @@ namespace MideRa.View
             MenuHide = (Storyboard)FindResource("PanelHide");
             MenuShow = (Storyboard)FindResource("PanelShow");
 
-            ClickTimer = new System.Timers.Timer(GetDoubleClickTime());
-            ClickTimer.Elapsed += new ElapsedEventHandler(EvaluateClicks);
-            App.deviceChangedEvent += new App.DeviceChangedDelegate(HideContextMenu);
+            // Ticks on the UI thread, where the clicks are counted.
+            ClickTimer = new DispatcherTimer();
+            ClickTimer.Interval = TimeSpan.FromMilliseconds(GetDoubleClickTime());
+            ClickTimer.Tick += EvaluateClicks;
+            // Subscribed only while the view is loaded, so the static event keeps no old view.
+            Loaded += (s, e) => App.deviceChangedEvent += HideContextMenu;
+            Unloaded += (s, e) => App.deviceChangedEvent -= HideContextMenu;
         }
 
         /// <summary>
@@ -214,11 +218,11 @@ namespace MideRa.View
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread, so the single-click work is marshalled to the UI thread.
-        /// The timer repeats by default, so it is stopped first. ClickCounter is 1 only if no
-        /// second click arrived within the double-click time.
+        /// Runs on the UI thread, like the clicks it counts. The timer repeats by default, so it
+        /// is stopped first. ClickCounter is 1 only if no second click arrived within the
+        /// double-click time.
         /// </summary>
-        private void EvaluateClicks(Object source, ElapsedEventArgs e)
+        private void EvaluateClicks(Object source, EventArgs e)
         {
             ClickTimer.Stop();
 
@@ -320,9 +324,9 @@ namespace MideRa.View
             try
             {
                 // A second single click on the same row as the previous single click opens the
-                // current cell for editing. nCount = 2 then allows two later clicks off the rows
-                // to be handled below.
-                if (nPrevItemSelect == index)
+                // current cell for editing; clicks off the rows never do. nCount = 2 then allows
+                // two later clicks off the rows to be handled below.
+                if (nPrevItemSelect == index && index != -1)
                 {
                     var cellInfo = AudioListView.CurrentCell;
                     AudioListView.IsReadOnly = false;
@@ -386,7 +390,7 @@ namespace MideRa.View
 
             for (int i = 0; i < column_text.Length; ++i)
             {
-                if (column_text[i].Length != 2)
+                if (column_text[i].Length != 2 || column_text[i].Any(c => c < '0' || c > '9'))
                     return false;
             }
 
@@ -412,7 +416,10 @@ namespace MideRa.View
         private void AudioListView_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
             if (e.EditAction == DataGridEditAction.Cancel)
+            {
+                bIsInEditMode = false;
                 return;
+            }
 
             // DisplayIndex 4 is the Pause column in the XAML column order. The editing element of
             // a text column is a TextBox.
@@ -510,7 +517,7 @@ namespace MideRa.View
         {
             DataGrid grid = (DataGrid)sender;
             // In the Pause column, only digits and ':' can be typed.
-            if (grid.CurrentCell.Column.DisplayIndex == 4)
+            if (grid.CurrentCell.Column != null && grid.CurrentCell.Column.DisplayIndex == 4)
             {
                 if (!Char.IsDigit(e.Text.ElementAt(0)) && !e.Text.Equals(":"))
                     e.Handled = true;
@@ -541,10 +548,15 @@ namespace MideRa.View
             if (e.Key == Key.F2)
             {
                 var cellInfo = AudioListView.CurrentCell;
+                // Without a current cell there is nothing to edit.
+                if (cellInfo.Column == null)
+                    return;
                 // Columns 0 and 3 ("#" and Duration) are read-only, so the current cell moves to
-                // the second selected cell before editing begins.
+                // the second selected cell before editing begins; with none, nothing is edited.
                 if (cellInfo.Column.DisplayIndex == 0 || AudioListView.CurrentCell.Column.DisplayIndex == 3)
                 {
+                    if (AudioListView.SelectedCells.Count < 2)
+                        return;
                     AudioListView.CurrentCell = AudioListView.SelectedCells[1];
                 }
                 AudioListView.IsReadOnly = false;
@@ -637,8 +649,8 @@ namespace MideRa.View
 
         private void AudioListView_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
-            // Cleared in CellEditEnding after a committed edit. While set, Delete does not remove
-            // tracks.
+            // Cleared in CellEditEnding when the edit is committed or cancelled. While set, Delete
+            // does not remove tracks.
             bIsInEditMode = true;
         }
 

@@ -35,7 +35,7 @@ namespace MideRa.View
         private FSItem CurrentSelectedItem { get { return _treeDataContext.CurrentNode; } set { _treeDataContext.CurrentNode = value; } }
         private FSItem PreviousSelectedItem { get { return _treeDataContext.PreviousNode; } set { _treeDataContext.PreviousNode = value; } }
 
-        private System.Timers.Timer MouseDoubleClickTimer;
+        private System.Windows.Threading.DispatcherTimer MouseDoubleClickTimer;
         private int _clickCounter;
         private bool _bEditModePending;
 
@@ -46,13 +46,12 @@ namespace MideRa.View
             // new instance of this view replaces them.
             App.AdvancedPanelHide = (System.Windows.Media.Animation.Storyboard)this.FindResource("PanelHide");
             App.AdvancedPanelShow = (System.Windows.Media.Animation.Storyboard)this.FindResource("PanelShow");
-            MouseDoubleClickTimer = new System.Timers.Timer();
+            MouseDoubleClickTimer = new System.Windows.Threading.DispatcherTimer();
             // Matches the system double-click time so a second click inside this window counts as
             // a double click, and a slower second click can start a rename.
-            MouseDoubleClickTimer.Interval = SystemInformation.DoubleClickTime;
-            // Elapsed fires on a thread-pool thread, not the UI thread, so EvaluateClicks must
-            // marshal any UI work to the dispatcher.
-            MouseDoubleClickTimer.Elapsed += new ElapsedEventHandler(EvaluateClicks);
+            MouseDoubleClickTimer.Interval = TimeSpan.FromMilliseconds(SystemInformation.DoubleClickTime);
+            // Tick fires on the UI thread, the thread that counts the clicks.
+            MouseDoubleClickTimer.Tick += EvaluateClicks;
 
             this.DataContextChanged += (s, o) =>
             {
@@ -72,8 +71,10 @@ namespace MideRa.View
             };
 
             // Closes the context menu when a device changes. Invoke is used because the event may
-            // be raised off the UI thread.
-            App.deviceChangedEvent += new App.DeviceChangedDelegate(HideContextMenu);
+            // be raised off the UI thread. Subscribed only while the view is loaded, so the static
+            // event keeps no old view.
+            Loaded += (s, o) => App.deviceChangedEvent += HideContextMenu;
+            Unloaded += (s, o) => App.deviceChangedEvent -= HideContextMenu;
         }
 
         private void HideContextMenu( string s ,bool b)
@@ -425,10 +426,10 @@ namespace MideRa.View
                 FSItem item = GetFSItemByMousePoint(e.GetPosition(treeView));
                 if (item != null)
                 {
-                    // Releasing on the same item as the previous release means a slow second
-                    // click. This arms the rename, and EvaluateClicks performs it when the timer
-                    // elapses.
-                    if (item == _previousMouseUpSelectedItem)
+                    // Releasing on the same item as the previous release, while the timer runs,
+                    // means a slow second click. This arms the rename, and EvaluateClicks performs
+                    // it when the timer elapses; a double click has stopped the timer.
+                    if (item == _previousMouseUpSelectedItem && MouseDoubleClickTimer.IsEnabled)
                     {
                         _bEditModePending = true;
                         return;
@@ -453,11 +454,11 @@ namespace MideRa.View
         }
 
         /// <summary>
-        /// Runs on the timer thread once a double-click interval has passed after the first click.
+        /// Runs on the UI thread once a double-click interval has passed after the first click.
         /// It resets the counter, and only if a mouse-up armed a rename does it put
         /// PreviousSelectedItem into edit mode on the main dispatcher.
         /// </summary>
-        private void EvaluateClicks( object source, ElapsedEventArgs e )
+        private void EvaluateClicks( object source, EventArgs e )
         {
             MouseDoubleClickTimer.Stop();
             _clickCounter = 0;
@@ -793,10 +794,10 @@ namespace MideRa.View
                                 targetItem = null;
                                 draggedItems = null;
 
-                                // On a cancelled drag the previous item loses its highlight and
-                                // the item current before the drag is restored. This assumes
-                                // PreviousSelectedItem is set.
-                                PreviousSelectedItem.bSelected = false;
+                                // On a cancelled drag the previous item, if any, loses its
+                                // highlight and the item current before the drag is restored.
+                                if (PreviousSelectedItem != null)
+                                    PreviousSelectedItem.bSelected = false;
                                 CurrentSelectedItem = prevDragSelected;
                             }
 
@@ -843,7 +844,10 @@ namespace MideRa.View
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message + " when drag and drop", "Obtanix Pro", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
         }
 
         private void treeView_DragLeave( object sender, System.Windows.DragEventArgs e )
@@ -913,7 +917,9 @@ namespace MideRa.View
                 else
                 {
                     treeView_Drop(sender, e);
-                    draggedItems.Clear();
+                    // Files from outside the program come with no dragged list.
+                    if (draggedItems != null)
+                        draggedItems.Clear();
                     draggedItems = null;
                 }
             }

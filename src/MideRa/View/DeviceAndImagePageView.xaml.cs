@@ -65,7 +65,8 @@ namespace MideRa.View
             // "C:\img\disc.iso" gives "*.iso", which is then searched for in the filter string.
             string filetype = "*." + filepath.Remove(0, filepath.LastIndexOf('.') + 1);//get file extantion
             string masks = EngineHelper.GetReadImageMask();
-            if (masks.Contains(filetype))
+            // Extensions are matched whatever their case, so "DISC.ISO" finds "*.iso".
+            if (masks.IndexOf(filetype, StringComparison.OrdinalIgnoreCase) >= 0)
             {
                 ((ViewModel.DeviceAndImagePage)DataContext).ImagePath = filepath;
             }
