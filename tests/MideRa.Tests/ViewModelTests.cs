@@ -57,5 +57,26 @@ namespace MideRa.Tests
             Assert.Single(offered);
             Assert.Equal(DiskFileSystemType.fsUDF, page.CurrentFileSystem.Value);
         }
+
+        [Fact]
+        public void LeavingAWizardHidesItsPageAndALanguageChangeShowsTheNewWizards()
+        {
+            var wizard = new global::MideRa.ViewModel.MideRa(null);
+            var page = new FinishPage(wizard);
+            wizard.CurrentPage = page;
+
+            wizard.CurrentPage = null;
+
+            Assert.False(page.IsCurrentPage);
+
+            var home = new MideRaViewModel();
+            var changed = new List<string>();
+            home.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            home.RefreshLanguages();
+
+            Assert.Contains("Wizards", changed);
+            Assert.Same(home.Wizards[0], home.CurrentWizard);
+        }
     }
 }
