@@ -994,7 +994,7 @@ namespace MideRa.ViewModel
 
                     if (nodeExist != null)
                     {
-                        if (source.fsItem.Type == TypeItem.itFolder)
+                        if (source.fsItem.Type == ImageType.itFolder)
                         {
                             // A folder with a clashing name gets a unique name instead of a
                             // prompt.

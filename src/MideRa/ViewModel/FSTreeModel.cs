@@ -298,7 +298,7 @@ namespace MideRa.ViewModel
                 INode node;
                 nodeList.GetItem(i, out node);
 
-                bool isFolder = node.Type == TypeItem.itFolder;
+                bool isFolder = node.Type == ImageType.itFolder;
                 FSItem item = CreateItem(parent, node, node.Name, node.Source, isFolder);
                 item.IsImported = node.Imported;
 
