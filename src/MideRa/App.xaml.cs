@@ -32,8 +32,8 @@ namespace MideRa
         public static IDaemonProEngine daemonEngine = null;
         public static ILanguageManager langManager = null;
         public static ITree projectTree = null;
-        private static DeviceChangedDelegate cc = null;
-        private static DeviceChangedDelegate cd = null;
+        private static DeviceChangedDelegate deviceChangedHandler = null;
+        private static DeviceChangedDelegate engineDeviceChangedHandler = null;
 
         public static event DeviceChangedDelegate deviceChangedEvent
         {
@@ -41,37 +41,37 @@ namespace MideRa
             {
                 DeviceChangedDelegate _oldHandler;
                 DeviceChangedDelegate _newHandler;
-                // Lock-free add: retries until cc was not swapped by another thread between
-                // reading and writing.
-                DeviceChangedDelegate _currentHandler = cc;
+                // Lock-free add: retries until deviceChangedHandler was not swapped by another
+                // thread between reading and writing.
+                DeviceChangedDelegate _currentHandler = deviceChangedHandler;
                 do
                 {
                     _oldHandler = _currentHandler;
                     _newHandler = (DeviceChangedDelegate)Delegate.Combine(_oldHandler, value);
                     // CompareExchange returns the value it found; a mismatch with _oldHandler
                     // means a race, so the combine is redone.
-                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref cc, _newHandler, _oldHandler);
+                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref deviceChangedHandler, _newHandler, _oldHandler);
                 } while ((object)_currentHandler != (object)_oldHandler);
             }
             remove
             {
                 DeviceChangedDelegate _oldHandler;
                 DeviceChangedDelegate _newHandler;
-                DeviceChangedDelegate _currentHandler = cc;
+                DeviceChangedDelegate _currentHandler = deviceChangedHandler;
                 do
                 {
                     _oldHandler = _currentHandler;
                     _newHandler = (DeviceChangedDelegate)Delegate.Remove(_oldHandler, value);
-                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref cc, _newHandler, _oldHandler);
+                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref deviceChangedHandler, _newHandler, _oldHandler);
                 } while ((object)_currentHandler != (object)_oldHandler);
             }
         }
 
 
         /// <summary>
-        /// Private event whose delegate cd is handed to native code; keeping it in a static field
-        /// stops the garbage collector from freeing the delegate while the engine can still call
-        /// it.
+        /// Private event whose delegate engineDeviceChangedHandler is handed to native code;
+        /// keeping it in a static field stops the garbage collector from freeing the delegate
+        /// while the engine can still call it.
         /// </summary>
         private static event DeviceChangedDelegate _deviceChangedEvent
         {
@@ -79,24 +79,24 @@ namespace MideRa
             {
                 DeviceChangedDelegate _oldHandler;
                 DeviceChangedDelegate _newHandler;
-                DeviceChangedDelegate _currentHandler = cd;
+                DeviceChangedDelegate _currentHandler = engineDeviceChangedHandler;
                 do
                 {
                     _oldHandler = _currentHandler;
                     _newHandler = (DeviceChangedDelegate)Delegate.Combine(_oldHandler, value);
-                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref cd, _newHandler, _oldHandler);
+                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref engineDeviceChangedHandler, _newHandler, _oldHandler);
                 } while ((object)_currentHandler != (object)_oldHandler);
             }
             remove
             {
                 DeviceChangedDelegate _oldHandler;
                 DeviceChangedDelegate _newHandler;
-                DeviceChangedDelegate _currentHandler = cd;
+                DeviceChangedDelegate _currentHandler = engineDeviceChangedHandler;
                 do
                 {
                     _oldHandler = _currentHandler;
                     _newHandler = (DeviceChangedDelegate)Delegate.Remove(_oldHandler, value);
-                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref cd, _newHandler, _oldHandler);
+                    _currentHandler = System.Threading.Interlocked.CompareExchange(ref engineDeviceChangedHandler, _newHandler, _oldHandler);
                 } while ((object)_currentHandler != (object)_oldHandler);
             }
         }
@@ -192,9 +192,9 @@ namespace MideRa
             }
 
             _deviceChangedEvent += OnDeviceChanged;
-            // The function pointer stays valid only while cd is referenced, and cd must be set
-            // before this line or the pointer is taken from null.
-            IntPtr deviceChangedCallback = new IntPtr(Marshal.GetFunctionPointerForDelegate(cd).ToInt64());
+            // The function pointer stays valid only while engineDeviceChangedHandler is referenced,
+            // and it must be set before this line or the pointer is taken from null.
+            IntPtr deviceChangedCallback = new IntPtr(Marshal.GetFunctionPointerForDelegate(engineDeviceChangedHandler).ToInt64());
 
             IPhysicalDeviceCollection devices = DeviceManager.GetPhysicalDevices();
             int deviceCount = devices.GetCount();
@@ -228,7 +228,7 @@ namespace MideRa
         private void OnDeviceChanged(string deviceId, bool IsVirtual)
         {
             // Read once, so a handler removed on another thread leaves no null to call.
-            DeviceChangedDelegate handler = cc;
+            DeviceChangedDelegate handler = deviceChangedHandler;
             if (handler != null)
             {
                 // Runs on whatever thread the engine calls back on, so subscribers touching the UI

@@ -23,10 +23,10 @@ namespace MideRa
                 return null;
             var treeListView = value as TreeListView;
             var treeGridView = treeListView.Columns;
-            int treeNumer = 0;
+            int width = 0;
             // A parameter that parses as an integer is returned as the width itself; anything
             // else, such as "0.3%", is treated as a percent string.
-            var isPercent = parameter != null && !int.TryParse(parameter.ToString(), out treeNumer);
+            var isPercent = parameter != null && !int.TryParse(parameter.ToString(), out width);
             if (isPercent)
             {
                 string param = parameter.ToString();
@@ -53,7 +53,7 @@ namespace MideRa
                 return (treeListView.ActualWidth * valDouble);
             }
             else
-                return treeNumer;
+                return width;
         }
         public Object ConvertBack(Object o, Type type, Object parameter, System.Globalization.CultureInfo culture)
         {

@@ -1045,9 +1045,9 @@ namespace MideRa.View
                     FSItem item = GetFSItemByMousePoint(new Point(startX, i));
                     if (item != null)
                     {
-                        if (!previoslyDragSelectedItems.Contains(item))
+                        if (!previouslyDragSelectedItems.Contains(item))
                         {
-                            previoslyDragSelectedItems.Add(item);
+                            previouslyDragSelectedItems.Add(item);
                         }
                     }
                 }
@@ -1059,16 +1059,16 @@ namespace MideRa.View
                     FSItem item = GetFSItemByMousePoint(new Point(i, startY));
                     if (item != null)
                     {
-                        if (!previoslyDragSelectedItems.Contains(item))
+                        if (!previouslyDragSelectedItems.Contains(item))
                         {
-                            previoslyDragSelectedItems.Add(item);
+                            previouslyDragSelectedItems.Add(item);
                         }
                     }
                 }
             }
 
             // Every item collected so far is reselected, not only the newly found ones.
-            foreach (FSItem item in previoslyDragSelectedItems)
+            foreach (FSItem item in previouslyDragSelectedItems)
             {
                 _treeDataContext.SelectItem(item, false);
             }
@@ -1080,8 +1080,8 @@ namespace MideRa.View
             double startY = dragArea.Y;
 
             List<FSItem> intersectedFSItems = new List<FSItem>();
-            List<FSItem> clonedPreviosItems = new List<FSItem>();
-            clonedPreviosItems.AddRange(_treeDataContext._selectedItems);
+            List<FSItem> clonedPreviousItems = new List<FSItem>();
+            clonedPreviousItems.AddRange(_treeDataContext._selectedItems);
 
             // Samples a grid every 9 px across and 14 px down, so a 90×140 rectangle makes 100 hit
             // tests. Anything narrower than the step can be missed.
@@ -1102,17 +1102,17 @@ namespace MideRa.View
 
             foreach (FSItem intersectedItem in intersectedFSItems)
             {
-                clonedPreviosItems.Remove(intersectedItem);
+                clonedPreviousItems.Remove(intersectedItem);
             }
 
-            foreach (FSItem deSelectedItem in clonedPreviosItems)
+            foreach (FSItem deSelectedItem in clonedPreviousItems)
             {
                 _treeDataContext.DeSelectItem(deSelectedItem);
             }
 
             // After this the tracking list is the view-model's own selected list, the same list
             // and not a copy.
-            previoslyDragSelectedItems = _treeDataContext._selectedItems;
+            previouslyDragSelectedItems = _treeDataContext._selectedItems;
         }
 
 
@@ -1123,7 +1123,7 @@ namespace MideRa.View
             UpdateDragSelectionRect(pt1, pt2);
             // Drag selection starts from the current selection, so items selected with Ctrl or
             // Shift before the drag stay selected.
-            previoslyDragSelectedItems = _treeDataContext._selectedItems;
+            previouslyDragSelectedItems = _treeDataContext._selectedItems;
             this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(delegate
             {
                 dragSelectionCanvas.Visibility = Visibility.Visible;
@@ -1184,7 +1184,7 @@ namespace MideRa.View
         }
 
         private Rect previousArea;
-        private List<FSItem> previoslyDragSelectedItems = new List<FSItem>();
+        private List<FSItem> previouslyDragSelectedItems = new List<FSItem>();
         private void ApplyDragSelectionRect()
         {
             // Clears all rubber-band state and gives item dragging back, which the press on empty
@@ -1193,7 +1193,7 @@ namespace MideRa.View
             isDragInited = false;
             _allowTreeViewItemsDrag = true;
             Mouse.Capture(null);
-            previoslyDragSelectedItems = _treeDataContext._selectedItems;
+            previouslyDragSelectedItems = _treeDataContext._selectedItems;
 
             this.Dispatcher.Invoke(new System.Windows.Forms.MethodInvoker(delegate
             {

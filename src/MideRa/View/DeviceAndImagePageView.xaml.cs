@@ -21,14 +21,14 @@ namespace MideRa.View
 
         private void browseButton_Click(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog saveFileDialog = new OpenFileDialog();
+            OpenFileDialog openFileDialog = new OpenFileDialog();
 
-            saveFileDialog.Filter = EngineHelper.GetReadImageMask();
-            saveFileDialog.CheckFileExists = true;
-            Nullable<bool> result = saveFileDialog.ShowDialog();
+            openFileDialog.Filter = EngineHelper.GetReadImageMask();
+            openFileDialog.CheckFileExists = true;
+            Nullable<bool> result = openFileDialog.ShowDialog();
             if (result == true && result.HasValue)
             {
-                ((ViewModel.DeviceAndImagePage)DataContext).ImagePath = saveFileDialog.FileName;
+                ((ViewModel.DeviceAndImagePage)DataContext).ImagePath = openFileDialog.FileName;
             }
         }
 

@@ -23,29 +23,29 @@ namespace MideRa.View
             Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
             saveFileDialog.FileName = imageFileTextBox.Text.ToString();
 
-            string tstr = "";
+            string extension = "";
             if (System.IO.Path.HasExtension(saveFileDialog.FileName))
             {
-               tstr= System.IO.Path.GetExtension(saveFileDialog.FileName);               
+               extension= System.IO.Path.GetExtension(saveFileDialog.FileName);               
                // Case-sensitive comparison: "C:\img\disc.ISO" with type "ISO" is rewritten to
                // "C:\img\disc.iso", and with type "MDX" to "C:\img\disc.mdx".
-               if (tstr.Substring(1)!= ((ViewModel.DiscImagingPage)DataContext).CurrentImageTypeStr.ToLower())
+               if (extension.Substring(1)!= ((ViewModel.DiscImagingPage)DataContext).CurrentImageTypeStr.ToLower())
                {
-                   saveFileDialog.FileName = saveFileDialog.FileName.Substring(0, saveFileDialog.FileName.Length - tstr.Length);
-                   tstr = "." + ((ViewModel.DiscImagingPage)DataContext).CurrentImageTypeStr.ToLower();
-                   saveFileDialog.FileName += tstr;
+                   saveFileDialog.FileName = saveFileDialog.FileName.Substring(0, saveFileDialog.FileName.Length - extension.Length);
+                   extension = "." + ((ViewModel.DiscImagingPage)DataContext).CurrentImageTypeStr.ToLower();
+                   saveFileDialog.FileName += extension;
                }
             }
             else
             {
                 // A name without an extension is left bare; only the filter carries the type.
-                tstr = "." + ((ViewModel.DiscImagingPage)DataContext).CurrentImageTypeStr.ToLower();
+                extension = "." + ((ViewModel.DiscImagingPage)DataContext).CurrentImageTypeStr.ToLower();
             }
 
             string descr = "";
             // An image type not listed here leaves descr empty, so the filter becomes "
             // (*.xyz)|*.xyz".
-            switch (tstr)
+            switch (extension)
             {
                 case ".mds":
                 case ".mdf":
@@ -65,17 +65,17 @@ namespace MideRa.View
             }
             
             // Filter format is "description|pattern", e.g. "<text> (*.iso)|*.iso".
-            descr += " (*" + tstr + ")" + "|" + "*" + tstr;
+            descr += " (*" + extension + ")" + "|" + "*" + extension;
             saveFileDialog.Filter = descr;
 
             if (saveFileDialog.FileName != "")
             {
                 // InitialDirectory is set only when the folder exists; otherwise the dialog picks
                 // its own start folder.
-                int num = saveFileDialog.FileName.ToString().LastIndexOf('\\');
-                if (num >= 0)
+                int lastSeparator = saveFileDialog.FileName.ToString().LastIndexOf('\\');
+                if (lastSeparator >= 0)
                 {
-                    string path = saveFileDialog.FileName.ToString().Remove(num);
+                    string path = saveFileDialog.FileName.ToString().Remove(lastSeparator);
                     if (System.IO.Directory.Exists(path))
                         saveFileDialog.InitialDirectory = path;
                 }

@@ -386,10 +386,10 @@ namespace MideRa.ViewModel
                     {
                         IMediaManager mgr = App.daemonEngine.GetMediaManager();
 
-                        byte tempFull = 0;
+                        byte cancelState = 0;
                         IReplaceItemEvents actions = new CReplaceOptions();
 
-                        mgr.ImportTreeFromDevice(App.projectTree, AdvancedPage.CurrentPhysicalDevice.Value, actions, ref tempFull);
+                        mgr.ImportTreeFromDevice(App.projectTree, AdvancedPage.CurrentPhysicalDevice.Value, actions, ref cancelState);
 
                         fsTree.Root[0].FileName = App.projectTree.Label;
 
@@ -607,10 +607,10 @@ namespace MideRa.ViewModel
                     {
                         IMediaManager mgr = App.daemonEngine.GetMediaManager();
 
-                        byte tempFull = 0;
+                        byte cancelState = 0;
                         IReplaceItemEvents actions = new CReplaceOptions();
 
-                        mgr.ImportTreeFromDevice(App.projectTree, AdvancedPage.CurrentPhysicalDevice.Value, actions, ref tempFull);
+                        mgr.ImportTreeFromDevice(App.projectTree, AdvancedPage.CurrentPhysicalDevice.Value, actions, ref cancelState);
 
                         fsTree.Root[0].FileName = App.projectTree.Label;
 
@@ -1307,14 +1307,14 @@ namespace MideRa.ViewModel
         long m_PrevProjectSize = 0;      
            
         /// <summary>
-        /// Adjusts the running project size either by a delta (add or subtract) or, when owerwrite
+        /// Adjusts the running project size either by a delta (add or subtract) or, when overwrite
         /// is true, by replacing it outright, then raises change notifications for every space
         /// indicator. Callers pass deltas computed from fsTree.ProjectSize before and after an
         /// operation.
         /// </summary>
-        private void ChangeProgress(bool add, long size, bool owerwrite = false)
+        private void ChangeProgress(bool add, long size, bool overwrite = false)
         {
-            if (owerwrite)
+            if (overwrite)
             {
                 _currentProjectSpace = size;
             }

@@ -15,7 +15,7 @@ namespace MideRa.ViewModel
     {
         public string Password;
         string imagePath;
-        long _imageSyzeBytes;
+        long _imageSizeBytes;
 
         public string ImagePath
         {
@@ -31,13 +31,13 @@ namespace MideRa.ViewModel
 
         public long ImageSizeBytes
         {
-            get { return _imageSyzeBytes; }
+            get { return _imageSizeBytes; }
             set
             {
-                _imageSyzeBytes = value;
+                _imageSizeBytes = value;
                 // Image size becomes the planned space, which drives the chart and the exceeded
                 // check.
-                PlannedSpace = _imageSyzeBytes;
+                PlannedSpace = _imageSizeBytes;
                 OnPropertyChanged("ImageSizeBytes");
             }
         }

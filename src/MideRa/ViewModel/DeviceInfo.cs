@@ -209,9 +209,9 @@ namespace MideRa.ViewModel
             physicalDevicesCollection.Add(new ViewModelItem<IPhysicalDevice>(Localization.GetString(4210), null));
             // The list was just cleared, so this index is found only if the current item is the
             // new placeholder; otherwise the selection falls back to index 0.
-            int currentPorDevIndx = physicalDevicesCollection.IndexOf(CurrentPhysicalDevice);
-            if (currentPorDevIndx != -1)
-                CurrentPhysicalDevice = physicalDevicesCollection.ElementAt(currentPorDevIndx);
+            int currentDeviceIndex = physicalDevicesCollection.IndexOf(CurrentPhysicalDevice);
+            if (currentDeviceIndex != -1)
+                CurrentPhysicalDevice = physicalDevicesCollection.ElementAt(currentDeviceIndex);
             else
                 CurrentPhysicalDevice = physicalDevicesCollection.ElementAt(0);
             OnPropertyChanged("PhysicalDevices");
@@ -434,10 +434,10 @@ namespace MideRa.ViewModel
                 {
                     if ((writeFormats & 4u) != 0 || !m_bOnlyWritable)
                     {
-                        var device0 = new ViewModelItem<IPhysicalDevice>(EngineHelper.GetPhysicalDeviceName(device), device);
-                        physicalDevicesCollection.Add(device0);
-                        if (device0.Value.GetId() == id)
-                            currDevice = device0;
+                        var deviceItem = new ViewModelItem<IPhysicalDevice>(EngineHelper.GetPhysicalDeviceName(device), device);
+                        physicalDevicesCollection.Add(deviceItem);
+                        if (deviceItem.Value.GetId() == id)
+                            currDevice = deviceItem;
                     }
                 }
             }
@@ -614,10 +614,10 @@ namespace MideRa.ViewModel
 
                 // Example: planned 800 MB on a 700 MB disc (0 used + 700 free) gives 100 MB; a
                 // negative result is shown as 0.
-                long exceededSpaceStr = PlannedSpace - (CurrentDiscUsedSpace + CurrentDiscFreeSpace);
-                if (exceededSpaceStr < 0)
-                    exceededSpaceStr = 0;
-                return EngineHelper.GetFileSizeString(exceededSpaceStr);
+                long exceededSpace = PlannedSpace - (CurrentDiscUsedSpace + CurrentDiscFreeSpace);
+                if (exceededSpace < 0)
+                    exceededSpace = 0;
+                return EngineHelper.GetFileSizeString(exceededSpace);
             }
         }
 

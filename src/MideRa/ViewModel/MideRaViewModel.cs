@@ -48,22 +48,14 @@ namespace MideRa.ViewModel
 		public void CreateWizards()
 		{
 			_wizards = new ObservableCollection<MideRa>();
-			MideRa dataDiscWizard = new DataDiscWizard(this);
-			_wizards.Add(dataDiscWizard);
-			MideRa imageDiscwizard = new ImageDiscWizard(this);
-			_wizards.Add(imageDiscwizard);
-			MideRa spanDiscWizard = new AudioDiscWizard(this);
-			_wizards.Add(spanDiscWizard);
-			MideRa dataDiscCopyWizard = new DiscImagingWizard(this);
-			_wizards.Add(dataDiscCopyWizard);
-			MideRa audioDiscCopyWizard = new DiscCopyWizard(this);
-			_wizards.Add(audioDiscCopyWizard);
-			MideRa discNukeWizard = new EraseDiscWizard(this);
-			_wizards.Add(discNukeWizard);
-			MideRa bootableDiscWizard = new ProtectedDiscWizard(this);
-			_wizards.Add(bootableDiscWizard);
-			MideRa cleanScratchCDWizard = new BootableDiscWizard(this);
-			_wizards.Add(cleanScratchCDWizard);
+			_wizards.Add(new DataDiscWizard(this));
+			_wizards.Add(new ImageDiscWizard(this));
+			_wizards.Add(new AudioDiscWizard(this));
+			_wizards.Add(new DiscImagingWizard(this));
+			_wizards.Add(new DiscCopyWizard(this));
+			_wizards.Add(new EraseDiscWizard(this));
+			_wizards.Add(new ProtectedDiscWizard(this));
+			_wizards.Add(new BootableDiscWizard(this));
 
 			// This goes through the setter, so the outgoing wizard's IsCurrentWizard is cleared
 			// and the first wizard's is set.
