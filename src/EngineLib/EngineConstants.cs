@@ -26,9 +26,7 @@ namespace EngineLib
     }
 
     /// <summary>
-    /// Ids in the engine's language tables of the strings the wizards show by name. The first
-    /// three are texts the code shows under these numbers elsewhere; the others appear nowhere
-    /// else in the code.
+    /// Ids in the engine's language tables of the strings the wizards show by name.
     /// </summary>
     public static class ErrorLocalization
     {

@@ -68,7 +68,7 @@ namespace MideRa.Utils
         {
             if (device == null)
                 return "";
-            IDeviceInfo info = device.GetDeviceInfo(0);
+            IDeviceInfo info = device.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
             string name = (info.GetVendor() + " " + info.GetModel()).Trim();
             sbyte letter = device.GetLetter();
             return letter == 0 ? name : "(" + (char)letter + ":) " + name;

@@ -95,7 +95,7 @@ namespace MideRa.ViewModel
             {
                 finishPage.SetResult(progressPage.Result);
                 // Totals are the tracks and the audio size burned, shown only for result 0.
-                if (progressPage.Result == 0)
+                if (progressPage.Result == DTERR_ENUM.DTERR_SUCCEEDED)
                     finishPage.SetText(progressPage.TimeElapsed, (uint)audioProjectPage.ListViewAudio.Count,
                         0, audioProjectPage.TotalSize);
                 else

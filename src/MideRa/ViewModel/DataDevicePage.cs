@@ -204,7 +204,7 @@ namespace MideRa.ViewModel
         {
             RefreshPage();
             base.OnShowPage();
-            this.PageName = Localization.GetString(8436);
+            this.PageName = Localization.GetString((int)ErrorLocalization.txts.WIZARD_DEVICES_PROP_PAGE_HEAD);
         }
 
         public string DiscNotEmptyString
@@ -546,7 +546,7 @@ namespace MideRa.ViewModel
 				IPhysicalDevice currDevice = (currentPhysicalDevice = physicalDevicesCollection[0]).Value;
                 if (currDevice != null)
                 {
-                    IDeviceInfo currentDeviceInfo = currDevice.GetDeviceInfo(0);
+                    IDeviceInfo currentDeviceInfo = currDevice.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
                     // The page is skipped only when the single drive holds a blank writable disc
                     // and the page's own checks already pass. Any other case shows it.
                     if ((currentDeviceInfo != null) && EngineHelper.IsWritableDisc(currentDeviceInfo.GetDiskType()) && currentDeviceInfo.GetDiskIsBlank() == (int) DTEngine.BoolType.TRUE && NextIsEnabled)

@@ -101,7 +101,7 @@ namespace MideRa.ViewModel
             {
                 finishPage.SetResult(progressPage.Result);
                 // Totals are shown only for result 0. Any other result shows zeros.
-                if (progressPage.Result == 0)
+                if (progressPage.Result == DTERR_ENUM.DTERR_SUCCEEDED)
                     finishPage.SetText(progressPage.TimeElapsed, dataProjectPage.TotalBurned.FilesCount,
                         dataProjectPage.TotalBurned.FoldersCount, dataProjectPage.TotalBurned.Size);
                 else

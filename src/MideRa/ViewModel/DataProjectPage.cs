@@ -781,7 +781,7 @@ namespace MideRa.ViewModel
         protected override string GetNextButtonText()
         {
             if (bIsProtected == false && bIsBootable == false)
-                return Localization.GetString(8312);
+                return Localization.GetString((int)ErrorLocalization.txts.WIZARD_DEVICE_PROP_BUTTON);
 
             return Localization.GetString(64568);
         }

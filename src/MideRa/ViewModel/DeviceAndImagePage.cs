@@ -105,7 +105,7 @@ namespace MideRa.ViewModel
                 return false;
             }
 
-            if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == 0)
+            if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == DiskType.dtUNKNOWN)
             {
                 if (CurrentPhysicalDevice.Value != null)
                     ErrorText = Localization.GetString(4386);
@@ -145,7 +145,7 @@ namespace MideRa.ViewModel
                 ErrorText = Localization.GetString(4438);
                 return false;
             }
-            var currSize = CurrentPhysicalDevice.Value.GetDeviceInfo(0).GetMediaInfo().GetSize();
+            var currSize = CurrentPhysicalDevice.Value.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc).GetMediaInfo().GetSize();
 
             bool bOk = false;
             var mountResult = MountResult.mrFailed;
@@ -161,12 +161,12 @@ namespace MideRa.ViewModel
                     ErrorText = Localization.GetString(8147);
                     return false;
                 }
-                bOk = mountResult == 0 || mountResult == MountResult.mrInvalidPassword; 
+                bOk = mountResult == MountResult.mrSuccess || mountResult == MountResult.mrInvalidPassword; 
             }
 
             // Audio images are allowed only on CD media.
             if (CurrentPhysicalDevice != null && CurrentPhysicalDevice.Value != null)
-                if(CurrentPhysicalDevice.Value.GetDeviceInfo(0).GetDiskIsCD() != 1)
+                if(CurrentPhysicalDevice.Value.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc).GetDiskIsCD() != (int)BoolType.TRUE)
                     if (EngineHelper.IsAudioImage(ImagePath))
                     {
                         ErrorText = Localization.GetString(8257);
@@ -186,16 +186,16 @@ namespace MideRa.ViewModel
             }
 
             // Size of the current media is passed to the image check.
-            var currSize = CurrentPhysicalDevice.Value.GetDeviceInfo(0).GetMediaInfo().GetSize();
+            var currSize = CurrentPhysicalDevice.Value.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc).GetMediaInfo().GetSize();
 
             var mountResult = MountResult.mrFailed;
             // Each attempt starts with an empty password so an unprotected image passes without a
             // prompt.
             Password = ""; 
             
-            // Repeats until the check returns 0, prompting for the password each time it is
-            // rejected; a non-zero dialog result cancels, and a failed or denied image stops.
-            while (mountResult != 0)
+            // Repeats until the check returns mrSuccess, prompting for the password each time it
+            // is rejected; a dialog closed without OK cancels, and a failed or denied image stops.
+            while (mountResult != MountResult.mrSuccess)
             {
                 IMediaManager mediaMngr = App.daemonEngine.GetMediaManager();
                 mediaMngr.CheckImageFile(ImagePath, Password, currSize, out mountResult);
@@ -209,14 +209,14 @@ namespace MideRa.ViewModel
                     var pswWindow = new PasswordModal();
                     pswWindow.Owner = App.m_MainWnd;
                     pswWindow.ShowDialog();
-                    if(pswWindow != null && pswWindow.Result != 0)
+                    if(pswWindow != null && pswWindow.Result != WndResult.OK)
                         return false;
                     Password = pswWindow.Password;
                 }
             }
 
             if (CurrentPhysicalDevice != null && CurrentPhysicalDevice.Value != null)
-                if (CurrentPhysicalDevice.Value.GetDeviceInfo(0).GetDiskIsCD() != 1)
+                if (CurrentPhysicalDevice.Value.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc).GetDiskIsCD() != (int)BoolType.TRUE)
                     if (EngineHelper.IsAudioImage(ImagePath))
                     {
                         MessageBox.Show(Localization.GetString(8257), "Obtanix Pro", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -230,7 +230,7 @@ namespace MideRa.ViewModel
 
         protected override string GetNextButtonText()
         {
-            return Localization.GetString(8312);
+            return Localization.GetString((int)ErrorLocalization.txts.WIZARD_DEVICE_PROP_BUTTON);
         }
         protected override string GetPrevButtonText()
         {

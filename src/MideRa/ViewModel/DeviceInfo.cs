@@ -116,11 +116,11 @@ namespace MideRa.ViewModel
             get
             {
                 // With the writable filter on, speed choice follows the disc's writable flag;
-                // otherwise any inserted media allows it, and zero counts as no media just like
-                // dtNO_MEDIA.
+                // otherwise any inserted media allows it, and dtUNKNOWN counts as no media just
+                // like dtNO_MEDIA.
                 if (m_bOnlyWritable)
                     return selectedDeviceIsWritable;
-                if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == 0)
+                if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == DiskType.dtUNKNOWN)
                     return false;
                 return true;
             }
@@ -280,7 +280,7 @@ namespace MideRa.ViewModel
                 IPhysicalDevice device = physDevices.GetItem(i);
                 if (bForceRefresh)
                     device.RefreshDeviceInfo(1);
-                IDeviceInfo info = device.GetDeviceInfo(0);
+                IDeviceInfo info = device.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
 
                 uint writeFormats = info.GetDeviceWriteFormats();
 
@@ -344,7 +344,7 @@ namespace MideRa.ViewModel
                     currentPhysicalDevice.Value.RefreshDeviceInfo(1);
                     bForceRefresh = false;
                 }
-                IDeviceInfo info = currentPhysicalDevice.Value.GetDeviceInfo(0);
+                IDeviceInfo info = currentPhysicalDevice.Value.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
                 CurrentDiscFreeSpace = info.GetDiskFreespace();
                 CurrentDiskType = info.GetDiskType();
                 CurrentDiscUsedSpace = info.GetMediaInfo().GetSize();
@@ -426,7 +426,7 @@ namespace MideRa.ViewModel
             for (var i = 0; i < nCount; i++)
             {
                 IPhysicalDevice device = physDevices.GetItem(i);
-                IDeviceInfo info = device.GetDeviceInfo(0);
+                IDeviceInfo info = device.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
 
                 uint writeFormats = info.GetDeviceWriteFormats();
 
@@ -451,7 +451,7 @@ namespace MideRa.ViewModel
         /// </summary>
         private bool IsAudioTrackPresent(IPhysicalDevice Device)
         {
-            IDeviceInfo deviceInfo = Device.GetDeviceInfo(0);
+            IDeviceInfo deviceInfo = Device.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
             var mediaInfo = deviceInfo.GetMediaInfo();
             var nTrackCount = mediaInfo.GetTracksNum();
             for (var i = 0; i < nTrackCount; i++)

@@ -71,7 +71,7 @@ namespace MideRa.ViewModel
             for (var i = 0; i < nCount; i++)
             {
                 IPhysicalDevice device = physDevices.GetItem(i);
-                IDeviceInfo info = device.GetDeviceInfo(0);
+                IDeviceInfo info = device.GetDeviceInfo((int)TypeDiscType.diTopLevelDisc);
                 DiskType diskType = info.GetDiskType();
                 if (info.GetModel() != "" && diskType != DiskType.dtNO_MEDIA && diskType != DiskType.dtUNKNOWN)
                     collection.Add(new ViewModelItem<IPhysicalDevice>(EngineHelper.GetPhysicalDeviceName(device), device));
@@ -201,7 +201,7 @@ namespace MideRa.ViewModel
 
             // No source disc, or no disc in the target drive.
             if (CurrentSourcePhysicalDevice == null || CurrentSourcePhysicalDevice.Value == null ||
-                CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == 0)
+                CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == DiskType.dtUNKNOWN)
             {
                 ErrorText = Localization.GetString(4386);
                 return false;

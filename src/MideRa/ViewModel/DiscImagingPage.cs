@@ -122,7 +122,7 @@ namespace MideRa.ViewModel
 
             // The wizard reads the speed without a null check, so a disc without speeds is
             // refused like an empty drive.
-            if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == 0 || CurrentSpeed == null)
+            if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == DiskType.dtUNKNOWN || CurrentSpeed == null)
             {
                 ErrorText = Localization.GetString(4386);
                 return false;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Controls;
 using System.Windows.Interop;
+using EngineLib;
 using MideRa.Utils;
 
 namespace MideRa.ViewModel
@@ -74,7 +75,7 @@ namespace MideRa.ViewModel
             this.sTimeElapsed = timeElapsed;
 
             // On failure no totals are shown, not even those of an earlier run.
-            if (Result == 0)
+            if (Result == DTERR_ENUM.DTERR_SUCCEEDED)
             {
                 this.DataBurned = dataSize;
                 this.FilesCount = filesCount;
@@ -190,11 +191,11 @@ namespace MideRa.ViewModel
         public string ImageSource
         {
             // Result 0 means success; any other value shows the error image.
-            get { return (Result == 0) ? "/MideRa;component/Images/Success.png" : "/MideRa;component/Images/Error.png"; }
+            get { return (Result == DTERR_ENUM.DTERR_SUCCEEDED) ? "/MideRa;component/Images/Success.png" : "/MideRa;component/Images/Error.png"; }
         }
         public string ResultText
         {
-            get { return (Result == 0) ? DTEngine.Localization.GetString(4375) : DTEngine.Localization.GetString(4426); }
+            get { return (Result == DTERR_ENUM.DTERR_SUCCEEDED) ? DTEngine.Localization.GetString(4375) : DTEngine.Localization.GetString(4426); }
         }
 
         #endregion

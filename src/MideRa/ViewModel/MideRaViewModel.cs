@@ -269,7 +269,7 @@ namespace MideRa.ViewModel
 		{
 			get
 			{
-				return DTEngine.Localization.GetString(8195).ToUpper();
+				return DTEngine.Localization.GetString((int)EngineLib.ErrorLocalization.txts.WIZARD_COPY_DISC_TITLE).ToUpper();
 			}
 		}
 
