@@ -123,7 +123,7 @@ namespace MideRa
             // Takes ownership only if no other instance holds the named mutex;
             // bMutexInitiallyOwned records this for release on exit.
             mutex = new System.Threading.Mutex(true, sMutexName, out bMutexInitiallyOwned);
-            IntPtr hDTManager = App.GetDTEngine(ref App.daemonEngine);
+            App.GetDTEngine(ref App.daemonEngine);
 
             TCheckingResultInfo checkResult;
             // The activation result is not examined here.
@@ -194,7 +194,7 @@ namespace MideRa
             _deviceChangedEvent += OnDeviceChanged;
             // The function pointer stays valid only while engineDeviceChangedHandler is referenced,
             // and it must be set before this line or the pointer is taken from null.
-            IntPtr deviceChangedCallback = new IntPtr(Marshal.GetFunctionPointerForDelegate(engineDeviceChangedHandler).ToInt64());
+            IntPtr deviceChangedCallback = Marshal.GetFunctionPointerForDelegate(engineDeviceChangedHandler);
 
             IPhysicalDeviceCollection devices = DeviceManager.GetPhysicalDevices();
             int deviceCount = devices.GetCount();
@@ -216,7 +216,7 @@ namespace MideRa
                     mutex.ReleaseMutex();
                 }
             }
-            catch (System.ApplicationException errUnused)
+            catch (System.ApplicationException)
             {
             }
         }

@@ -54,8 +54,7 @@ namespace MideRa.Utils
         /// </summary>
         public CueTrack GetTrackInfo(Int64 index)
         {
-            CueTrack trInfo = cueTracks.ElementAt<CueTrack>((int)index);
-            return trInfo;
+            return cueTracks.ElementAt((int)index);
         }
 
 		public Int64 GetTracksCount()
@@ -69,7 +68,6 @@ namespace MideRa.Utils
 		public string GetAudioFileName(Int64 nIndex)
 		{
 			string dirName = Path.GetDirectoryName(m_sFilePath);
-			string fileName = Path.GetFileName(m_sFilePath);
 			string fullName = dirName + "\\";
 			fullName = fullName + GetTrackInfo(nIndex).sFile;
 			if (File.Exists(fullName))

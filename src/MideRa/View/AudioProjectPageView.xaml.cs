@@ -328,7 +328,6 @@ namespace MideRa.View
                 // two later clicks off the rows to be handled below.
                 if (nPrevItemSelect == index && index != -1)
                 {
-                    var cellInfo = AudioListView.CurrentCell;
                     AudioListView.IsReadOnly = false;
                     AudioListView.BeginEdit();
 

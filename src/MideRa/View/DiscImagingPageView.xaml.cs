@@ -21,7 +21,7 @@ namespace MideRa.View
         private void browseButton_Click(object sender, RoutedEventArgs e)
         {
             Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
-            saveFileDialog.FileName = imageFileTextBox.Text.ToString();
+            saveFileDialog.FileName = imageFileTextBox.Text;
 
             string extension = "";
             if (System.IO.Path.HasExtension(saveFileDialog.FileName))
@@ -72,10 +72,10 @@ namespace MideRa.View
             {
                 // InitialDirectory is set only when the folder exists; otherwise the dialog picks
                 // its own start folder.
-                int lastSeparator = saveFileDialog.FileName.ToString().LastIndexOf('\\');
+                int lastSeparator = saveFileDialog.FileName.LastIndexOf('\\');
                 if (lastSeparator >= 0)
                 {
-                    string path = saveFileDialog.FileName.ToString().Remove(lastSeparator);
+                    string path = saveFileDialog.FileName.Remove(lastSeparator);
                     if (System.IO.Directory.Exists(path))
                         saveFileDialog.InitialDirectory = path;
                 }

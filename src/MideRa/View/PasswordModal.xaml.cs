@@ -37,7 +37,7 @@ namespace MideRa.View
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            Password = imagePasswordBox.Password.ToString();
+            Password = imagePasswordBox.Password;
         }
 
         private void OkButton_Click(object sender, RoutedEventArgs e)

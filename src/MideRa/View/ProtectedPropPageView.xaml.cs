@@ -21,13 +21,13 @@ namespace MideRa.View
             ProtectedPropPage ppage = (ProtectedPropPage)this.DataContext;            
             // PasswordBox.Password cannot be bound, so each change is copied into the view model
             // by hand.
-            ppage.Password = passwordBox.Password.ToString();
+            ppage.Password = passwordBox.Password;
         }
 
         private void PasswordConfirm_PasswordChanged(object sender, RoutedEventArgs e)
         {
             ProtectedPropPage ppage = (ProtectedPropPage)this.DataContext;
-            ppage.PasswordConfirm = passwordBoxConfirm.Password.ToString();
+            ppage.PasswordConfirm = passwordBoxConfirm.Password;
         }
     }
 }

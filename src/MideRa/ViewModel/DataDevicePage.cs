@@ -308,7 +308,7 @@ namespace MideRa.ViewModel
             NeedErase = 0;
             // Done after the handlers are attached so the selection raises
             // OnProjectTypeOptionPropertyChanged.
-            availableProjectTypes.ElementAt((int)0).IsSelected = true; 
+            availableProjectTypes.ElementAt(0).IsSelected = true; 
         }
 
          void OnProjectTypeOptionPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -1241,7 +1241,7 @@ namespace MideRa.ViewModel
             else
                 Prefix = Localization.GetString(8319);
 
-            return Prefix + "  " + EngineHelper.GetFileSizeString((long)_currentProjectSpace);
+            return Prefix + "  " + EngineHelper.GetFileSizeString(_currentProjectSpace);
         }
         protected override string GetCurrentExceededSpaceStr()
         {

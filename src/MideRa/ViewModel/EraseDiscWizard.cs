@@ -22,7 +22,7 @@ namespace MideRa.ViewModel
 				DTEngine.Localization.GetString(8101).ToLower();
 
 			wizardName =
-				erase.ElementAt<char>(0).ToString().ToUpper()
+				erase.ElementAt(0).ToString().ToUpper()
 				+ erase.Remove(0, 1);
 
 			wizardType = ProjectType.EraseDisc;

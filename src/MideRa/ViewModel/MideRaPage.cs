@@ -262,14 +262,14 @@ namespace MideRa.ViewModel
         {
             // Reading CurrentExceededSpace first runs max space, then the exceeded value, before
             // the string is built.
-            get { var currentExceededSpace = CurrentExceededSpace; return GetCurrentExceededSpaceStr(); }
+            get { _ = CurrentExceededSpace; return GetCurrentExceededSpaceStr(); }
         }
 
         public string CurrentUsedSpaceStr
         {
             // Reading CurrentUsedSpace first runs max space, then the used value, before the
             // string is built.
-            get { var currentUsedSpace = CurrentUsedSpace; return GetCurrentUsedSpaceStr(); }
+            get { _ = CurrentUsedSpace; return GetCurrentUsedSpaceStr(); }
         }
 
         public string CurrentMaxDiscSpace
@@ -283,7 +283,7 @@ namespace MideRa.ViewModel
         {
             // GetCurrentMaxDiscSpace runs first and its result is discarded, so any work an
             // override does there happens before GetCurrentExceededSpace.
-            get { var maxDiscSpace = GetCurrentMaxDiscSpace();  _CurrentExceededSpace = GetCurrentExceededSpace(); return _CurrentExceededSpace; }
+            get { GetCurrentMaxDiscSpace(); _CurrentExceededSpace = GetCurrentExceededSpace(); return _CurrentExceededSpace; }
             set
             {
                 if (_CurrentExceededSpace == value) return;
@@ -297,7 +297,7 @@ namespace MideRa.ViewModel
         public int CurrentUsedSpace
         {
             // Same order as CurrentExceededSpace: max space first, then the used value.
-            get { var maxDiscSpace = GetCurrentMaxDiscSpace(); _CurrentUsedSpace = GetCurrentUsedSpace(); return _CurrentUsedSpace; }
+            get { GetCurrentMaxDiscSpace(); _CurrentUsedSpace = GetCurrentUsedSpace(); return _CurrentUsedSpace; }
             set
             {
                 if (_CurrentUsedSpace == value) return;
