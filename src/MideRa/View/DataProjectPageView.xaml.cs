@@ -642,7 +642,7 @@ namespace MideRa.View
 
         #endregion
 
-        #region Drag-n-Drop :: NOW IN USE
+        #region Drag-n-Drop
 
         /// <summary>
         /// Recursive check that the target is neither one of the dragged items nor inside any of
